@@ -61,8 +61,8 @@ public class sphereLightJack : MonoBehaviour
 			}
 			else
 			{
-				// Ignored if it is already first in the tail, already follows the hero, or is off
-				// the straw trail.
+				// Ignored if it is already first in the tail, already follows the hero, or is not
+				// Alive.
 				if (JBC.tPlatformIsFollowingMyTail == coll.gameObject.transform)
 				{
 					yield break;
@@ -71,7 +71,7 @@ public class sphereLightJack : MonoBehaviour
 				{
 					yield break;
 				}
-				if (ntpp.fsm != NavmeshToPlatformerPoussin.FSM.IsFollowingStrawTrailNavmesh)
+				if (ntpp.fsm != NavmeshToPlatformerPoussin.FSMPoussin.Alive)
 				{
 					yield break;
 				}

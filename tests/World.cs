@@ -1,0 +1,84 @@
+using System.Linq;
+using Spine;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The host's part shared by the tests: a fresh world and the objects they all build.</summary>
+static class World
+{
+    public static void Reset()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Random.InitState(7);
+        NavmeshToPlatformerPoussin._nbPoussinsAtStart = NavmeshToPlatformerPoussin._nbPoussinsRef = 0;
+        JackBarauController._nbPoussins = 0;
+        JackBarauController._bCalculating = false;
+        Pause._bPaused = false;
+        simpleTestFirstTime._bFrench = false;
+        engineMM._bFirstCinematicEnded = false;
+    }
+
+    /// <summary>An inactive object, as a scene holds it before it loads.</summary>
+    public static GameObject Obj(string name, Component parent = null)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    public static T Add<T>(string name, Component parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
+
+    /// <summary>Gives every unset AudioSource field of the script a source.</summary>
+    public static T Sounds<T>(T script) where T : Object
+    {
+        foreach (var f in script.GetType().GetFields().Where(f => f.FieldType == typeof(AudioSource) && f.GetValue(script) == null))
+            f.SetValue(script, new GameObject("sound").AddComponent<AudioSource>());
+        return script;
+    }
+
+    public static AudioMixer Mixer() => new AudioMixer("MM_FX", "MM_Music", "IG_FXTOT", "IG_Music");
+
+    public static float Volume(AudioMixer mixer, string name)
+    {
+        mixer.GetFloat(name, out float v);
+        return v;
+    }
+
+    /// <summary>Skeleton data with one bone, slots showing an attachment of their own name in every skin,
+    /// and animations of one second.</summary>
+    public static SkeletonData Skeleton(string[] slots, string[] skins, params string[] animations)
+    {
+        var data = new SkeletonData();
+        var root = new BoneData("root", null);
+        data.bones.Add(root);
+        foreach (string s in skins) data.skins.Add(new Skin(s));
+        for (int i = 0; i < slots.Length; i++)
+        {
+            data.slots.Add(new SlotData(slots[i], root) { attachmentName = slots[i] });
+            foreach (Skin skin in data.skins.Append(data.defaultSkin)) skin.AddAttachment(i, slots[i], new RegionAttachment(slots[i]));
+        }
+        foreach (string a in animations) data.animations.Add(new Spine.Animation(a, 1f));
+        return data;
+    }
+
+    public static void Frames(int count, float dt = 0.02f)
+    {
+        for (int i = 0; i < count; i++) Engine.Frame(dt);
+    }
+
+    public static void Seconds(float seconds, float dt = 0.02f) => Frames((int)System.Math.Round(seconds / dt), dt);
+
+    public static void Click(int frames = 1)
+    {
+        Input.SetMouseButton(0, true);
+        Frames(frames);
+        Input.SetMouseButton(0, false);
+        Frames(1);
+    }
+}
