@@ -23,12 +23,12 @@ static class World
         engineMM._bFirstCinematicEnded = false;
     }
 
-    /// <summary>An inactive object, as a scene holds it before it loads.</summary>
+    /// <summary>An object as a scene holds it before it loads: a root is inactive, a child under it.</summary>
     public static GameObject Obj(string name, Component parent = null)
     {
         var go = new GameObject(name);
-        go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent.transform, false);
+        else go.SetActive(false);
         return go;
     }
 
