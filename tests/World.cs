@@ -34,12 +34,31 @@ static class World
 
     public static T Add<T>(string name, Component parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
 
-    /// <summary>Gives every unset AudioSource field of the script a source.</summary>
-    public static T Sounds<T>(T script) where T : Object
+    /// <summary>Gives every unset public field of the script that the scene would wire (objects, UI
+    /// components, sounds) a child object of the field's name; a slider gets its background and fill.</summary>
+    public static T Fill<T>(T script) where T : Component
     {
-        foreach (var f in script.GetType().GetFields().Where(f => f.FieldType == typeof(AudioSource) && f.GetValue(script) == null))
-            f.SetValue(script, new GameObject("sound").AddComponent<AudioSource>());
+        foreach (var f in script.GetType().GetFields().Where(f => f.GetValue(script) == null))
+        {
+            if (f.FieldType == typeof(GameObject))
+                f.SetValue(script, Obj(f.Name, script));
+            else if (f.FieldType == typeof(AudioSource) || typeof(Graphic).IsAssignableFrom(f.FieldType) || typeof(Selectable).IsAssignableFrom(f.FieldType))
+                f.SetValue(script, Obj(f.Name, script).AddComponent(f.FieldType));
+            if (f.GetValue(script) is Slider slider)
+            {
+                Obj("Background", slider).AddComponent<Image>();
+                Obj("Fill", Obj("Fill Area", slider).transform).AddComponent<Image>();
+            }
+        }
         return script;
+    }
+
+    public static Camera MainCamera()
+    {
+        var cam = Obj("Main Camera");
+        cam.tag = "MainCamera";
+        cam.SetActive(true);
+        return cam.AddComponent<Camera>();
     }
 
     public static AudioMixer Mixer() => new AudioMixer("MM_FX", "MM_Music", "IG_FXTOT", "IG_Music");
