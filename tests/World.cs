@@ -1,5 +1,7 @@
 using System.Linq;
 using Spine;
+using Spine.Unity;
+using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -84,6 +86,76 @@ static class World
         }
         foreach (string a in animations) data.animations.Add(new Spine.Animation(a, 1f));
         return data;
+    }
+
+    /// <summary>The level that Unity would load at buildIndex: ground, main camera, score texts, the hero
+    /// (JackPlatform) with its navmesh point, and the level engine.</summary>
+    public static (JackBarauController jack, EngineJackBarau engine) Level(int buildIndex = 5)
+    {
+        SceneManager.LoadScene(buildIndex);
+        Engine.Frame(0f);
+        var roots = new System.Collections.Generic.List<GameObject> { Obj("WalkableQuad"), Obj("NumLevel"), Obj("JackPlatform_onNavmesh") };
+        Camera cam = MainCamera();
+        cam.orthographicSize = 10f;
+        var ccam = cam.gameObject.AddComponent<ConstrainedCamera>();
+        ccam.min = new Vector3(-100f, -100f, -10f);
+        ccam.max = new Vector3(100f, 100f, -10f);
+        roots[1].AddComponent<Text>();
+        var score = Add<Text>("NbPetrels");
+        Add<Image>("bottleFound", score);
+        var jack = Fill(Add<JackBarauController>("JackPlatform"));
+        jack.gameObject.AddComponent<Animator>();
+        jack.gameObject.AddComponent<SkeletonAnimation>().skeletonData = Skeleton(new[] { "Hat_Front" }, new string[0], "Flip");
+        Obj("tHeadTargetForCam", jack);
+        jack.tObjOnNavMesh = roots[2].transform;
+        jack.walkSpeed = 4f;
+        jack.gravity = 20f;
+        jack.camMinOrthoSize = 8f;
+        jack.camMaxOrthoSize = 12f;
+        var engine = Fill(Add<EngineJackBarau>("EngineJackBarau"));
+        engine.FadeSpr.AddComponent<SpriteRenderer>();
+        engine.myAM = Mixer();
+        roots.AddRange(new[] { score.gameObject, jack.gameObject, engine.gameObject });
+        foreach (GameObject go in roots) go.SetActive(true);
+        return (jack, engine);
+    }
+
+    /// <summary>Chicks that follow one another behind the hero, as catching them would leave them.</summary>
+    public static NavmeshToPlatformerPoussin[] Trail(JackBarauController jack, int count)
+    {
+        var chicks = new NavmeshToPlatformerPoussin[count];
+        Transform before = jack.transform;
+        for (int i = 0; i < count; i++)
+        {
+            chicks[i] = Add<NavmeshToPlatformerPoussin>("PetrelBarauFlyPlatform");
+            chicks[i].tPlatformAmIFollowing = before;
+            if (i == 0) jack.tPlatformIsFollowingMyTail = chicks[i].transform;
+            else chicks[i - 1].tPlatformIsFollowingMyTail = chicks[i].transform;
+            before = chicks[i].transform;
+        }
+        return chicks;
+    }
+
+    /// <summary>A cutscene with the black bars and their texts, one speaker and its lines (French, English).</summary>
+    public static Cinematic Cutscene(Cinematic.CinematicType type, GameObject speaker, params string[] frenchThenEnglish)
+    {
+        foreach (string bar in new[] { "ImageBlackForCinematic_Down", "ImageBlackForCinematic_Up" })
+            if (GameObject.Find(bar) == null)
+            {
+                var image = Add<Image>(bar);
+                Add<Text>("Text", image);
+                image.gameObject.SetActive(true);
+            }
+        var cine = Add<Cinematic>("Cinematic" + type);
+        int n = frenchThenEnglish.Length / 2;
+        cine.cinematicType = type;
+        cine.dialogList = frenchThenEnglish.Take(n).ToArray();
+        cine.dialogListEN = frenchThenEnglish.Skip(n).ToArray();
+        cine.persoList = Enumerable.Repeat(speaker, n).ToArray();
+        cine.persoAnimList = Enumerable.Repeat(Cinematic.persoAnim.SpeakA, n).ToArray();
+        cine.camSizeToProtaList = Enumerable.Repeat(6f, n).ToArray();
+        cine.gameObject.SetActive(true);
+        return cine;
     }
 
     public static void Frames(int count, float dt = 0.02f)
