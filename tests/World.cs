@@ -23,6 +23,7 @@ static class World
         Pause._bPaused = false;
         simpleTestFirstTime._bFrench = false;
         engineMM._bFirstCinematicEnded = false;
+        EngineJackBarau._fsm = EngineJackBarau.FSM.InGame;
     }
 
     /// <summary>An object as a scene holds it before it loads: a root is inactive, a child under it.</summary>
