@@ -38,7 +38,7 @@ static class Program
             if (jack.transform.position.y <= 0f)
                 jack.transform.position = new Vector3(jack.transform.position.x, 0f, 0f);
             controller.isGrounded = jack.transform.position.y <= 0f;
-            bool overlap = Vector3.Distance(sphere.transform.position, chick.transform.position) < 1.5f;
+            bool overlap = (sphere.transform.position - chick.transform.position).magnitude < 1.5f;
             if (overlap && !inside) sphere.SendMessage("OnTriggerEnter", chick.GetComponent<SphereCollider>());
             inside = overlap;
             if (frame % 50 == 0)
@@ -89,7 +89,7 @@ static class Program
         Inactive("tHeadTargetForCam", jack);
         sphere = Inactive("SphereLight", jack);
         sphere.transform.localPosition = new Vector3(0f, 1f, 0f);
-        Add<SphereCollider>(sphere).isTrigger = true;
+        Add<SphereCollider>(sphere);
         Add<sphereLightJack>(sphere);
         jbc.tObjOnNavMesh = Inactive("JackPlatform_onNavmesh").transform;
         jbc.walkSpeed = 4f;

@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static void Reset() { deltaTime = 0f; time = 0f; timeScale = 1f; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>The host sets the state; Down and Up hold in the frame the state changed.</summary>
     public static class Input

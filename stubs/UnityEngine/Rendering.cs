@@ -66,7 +66,7 @@ namespace UnityEngine
         Material instance;
         public bool enabled = true;
         public int sortingOrder;
-        public Material material { get => instance ??= new Material(); set => instance = value; }
+        public Material material => instance ??= new Material();
     }
 
     public class MeshRenderer : Renderer { }
@@ -76,7 +76,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState
     {
