@@ -29,9 +29,7 @@ public class ChickTests
         return sphere;
     }
 
-    static void Enter(Component receiver, Component other) => receiver.gameObject.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
     static string Skin(Component c) => c.GetComponent<SkeletonAnimation>().skeleton.Skin.Name;
-    static bool Trigger(Component c, string name) => c.GetComponent<Animator>().GetBool(name);
 
     [Fact]
     public void AChickSitsOnItsNavmeshPointWakesWhenCaughtAndFollowsTheHero()
@@ -46,7 +44,7 @@ public class ChickTests
         Assert.Equal(1, NavmeshToPlatformerPoussin._nbPoussinsRef);
         chick.forceMeToFollowAnother(jack.transform, jack.tObjOnNavMesh);
         chick.Catch(-1);
-        Assert.True(Trigger(chick, "TriggerWakeUp"));
+        Assert.True(World.Trigger(chick, "TriggerWakeUp"));
         Assert.True(chick.AudioIG_Poussin_WakeUp.isPlaying);
         World.Seconds(1.5f);
         Assert.Equal("Bebe_Jack", Skin(chick));
@@ -84,16 +82,16 @@ public class ChickTests
         World.Frames(1);
         chick.tObjOnNavMesh.rotation = Quaternion.Euler(0f, 270f, 0f);
         World.Frames(1);
-        Assert.False(Trigger(chick, "TriggerFlip"));
+        Assert.False(World.Trigger(chick, "TriggerFlip"));
         chick.tObjOnNavMesh.rotation = Quaternion.Euler(0f, 90f, 0f);
         World.Frames(1);
-        Assert.True(Trigger(chick, "TriggerFlip"));
+        Assert.True(World.Trigger(chick, "TriggerFlip"));
         Assert.False(chick.flippedLeft);
         World.Seconds(5.1f);
-        Assert.True(Trigger(chick, "TriggerIdle1") || Trigger(chick, "TriggerIdle2"));
-        Assert.False(Trigger(chick, "TriggerIdle3"));
+        Assert.True(World.Trigger(chick, "TriggerIdle1") || World.Trigger(chick, "TriggerIdle2"));
+        Assert.False(World.Trigger(chick, "TriggerIdle3"));
         World.Seconds(5f);
-        Assert.True(Trigger(chick, "TriggerIdle3"));
+        Assert.True(World.Trigger(chick, "TriggerIdle3"));
     }
 
     [Fact]
@@ -105,15 +103,15 @@ public class ChickTests
         World.Frames(1);
         chick.fsm = NavmeshToPlatformerPoussin.FSMPoussin.Dying;
         World.Frames(1);
-        Assert.True(Trigger(chick, "TriggerDeath"));
+        Assert.True(World.Trigger(chick, "TriggerDeath"));
         Assert.Equal(0, NavmeshToPlatformerPoussin._nbPoussinsRef);
         var body = chick.GetComponent<Rigidbody>();
         Assert.Equal(RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, body.constraints);
         Assert.Equal(LayerMask.NameToLayer("LayerDead"), chick.gameObject.layer);
-        Enter(chick, World.Obj("Wall").AddComponent<SphereCollider>());
-        Assert.False(Trigger(chick, "TriggerSprotch"));
-        Enter(chick, World.Obj("CollisionGround").AddComponent<SphereCollider>());
-        Assert.True(Trigger(chick, "TriggerSprotch"));
+        World.Enter(chick, World.Obj("Wall").AddComponent<SphereCollider>());
+        Assert.False(World.Trigger(chick, "TriggerSprotch"));
+        World.Enter(chick, World.Obj("CollisionGround").AddComponent<SphereCollider>());
+        Assert.True(World.Trigger(chick, "TriggerSprotch"));
     }
 
     [Fact]
@@ -127,7 +125,7 @@ public class ChickTests
         chicks[1].tPlatformIsFollowingMyTail = chicks[2].transform;
         chicks[0].Escape();
         Assert.Equal(NavmeshToPlatformerPoussin.FSMPoussin.Escaping, chicks[0].fsm);
-        Assert.All(chicks, c => Assert.True(Trigger(c, "TriggerFlyHappy")));
+        Assert.All(chicks, c => Assert.True(World.Trigger(c, "TriggerFlyHappy")));
     }
 
     [Fact]
@@ -157,7 +155,7 @@ public class ChickTests
         var sphere = Sphere(jack);
         var chicks = new[] { Chick(1f, 1f), Chick(2f, 1f), Chick(3f, 1f) };
         World.Frames(1);
-        foreach (var c in chicks) Enter(sphere, c);
+        foreach (var c in chicks) World.Enter(sphere, c);
         Assert.Same(chicks[0].transform, jack.tPlatformIsFollowingMyTail);
         Assert.Same(jack.transform, chicks[0].tPlatformAmIFollowing);
         Assert.Same(jack.tObjOnNavMesh, chicks[0].tObjOnNavMesh.GetComponent<MoveTo>().goal);
@@ -165,7 +163,7 @@ public class ChickTests
         Assert.Same(chicks[1].transform, chicks[2].tPlatformAmIFollowing);
         Assert.Same(chicks[1].tObjOnNavMesh, chicks[2].tObjOnNavMesh.GetComponent<MoveTo>().goal);
         Assert.Equal(6f, chicks[2].lapsNextCatchable);
-        Assert.True(Trigger(chicks[2], "TriggerWakeUp"));
+        Assert.True(World.Trigger(chicks[2], "TriggerWakeUp"));
         World.Frames(1);
         Assert.Equal(3, JackBarauController._nbPoussins);
     }
@@ -178,14 +176,14 @@ public class ChickTests
         var sphere = Sphere(jack);
         var chicks = new[] { Chick(1f, 1f), Chick(2f, 1f), Chick(3f, 1f), Chick(4f, 1f) };
         World.Frames(1);
-        Enter(sphere, chicks[0]);
-        Enter(sphere, chicks[1]);
-        Enter(sphere, chicks[0]);
-        Enter(sphere, chicks[1]);
+        World.Enter(sphere, chicks[0]);
+        World.Enter(sphere, chicks[1]);
+        World.Enter(sphere, chicks[0]);
+        World.Enter(sphere, chicks[1]);
         chicks[2].lapsBeforeJackCanCatchIt = 1f;
-        Enter(sphere, chicks[2]);
+        World.Enter(sphere, chicks[2]);
         chicks[3].fsm = NavmeshToPlatformerPoussin.FSMPoussin.Escaping;
-        Enter(sphere, chicks[3]);
+        World.Enter(sphere, chicks[3]);
         Assert.Null(chicks[1].tPlatformIsFollowingMyTail);
         Assert.Same(chicks[1].transform, chicks[0].tPlatformIsFollowingMyTail);
         Assert.Null(chicks[2].tPlatformAmIFollowing);
@@ -234,10 +232,10 @@ public class ChickTests
         var chicks = new[] { Chick(1f, 1f), Chick(2f, 1f), Chick(3f, 1f) };
         var lamp = Lamp("LampeBleue", priority: 2);
         World.Frames(1);
-        foreach (var c in chicks) Enter(sphere, c);
+        foreach (var c in chicks) World.Enter(sphere, c);
         World.Seconds(6.1f);
         Assert.Equal(new Vector3(5f, 0f, 3f), lamp.tObjOnNavMesh.position);
-        Enter(lamp, chicks[0]);
+        World.Enter(lamp, chicks[0]);
         Assert.Same(chicks[1].transform, jack.tPlatformIsFollowingMyTail);
         Assert.Same(jack.transform, chicks[1].tPlatformAmIFollowing);
         Assert.Same(jack.tObjOnNavMesh, chicks[1].tObjOnNavMesh.GetComponent<MoveTo>().goal);
@@ -246,13 +244,13 @@ public class ChickTests
         Assert.Null(chicks[0].tPlatformIsFollowingMyTail);
         Assert.Equal(2, chicks[0].priorityCatched);
         Assert.Equal(2f, chicks[0].lapsBeforeJackCanCatchIt);
-        Enter(lamp, chicks[2]);
+        World.Enter(lamp, chicks[2]);
         Assert.Null(chicks[1].tPlatformIsFollowingMyTail);
         Assert.Same(lamp.transform, chicks[2].tPlatformAmIFollowing);
 
         var weaker = Lamp("LampeBleue2", priority: 1);
         World.Frames(1);
-        Enter(weaker, chicks[0]);
+        World.Enter(weaker, chicks[0]);
         Assert.Same(lamp.transform, chicks[0].tPlatformAmIFollowing);
     }
 
@@ -264,17 +262,17 @@ public class ChickTests
         var chick = Chick(1f, 1f, "Fly_idle1");
         var lamp = Lamp("LampeJaune", predator: true);
         World.Frames(1);
-        Enter(lamp, chick);
+        World.Enter(lamp, chick);
         World.Frames(1);
         Assert.Equal(NavmeshToPlatformerPoussin.FSMPoussin.Dying, chick.fsm);
-        Assert.True(Trigger(chick, "TriggerDeath"));
+        Assert.True(World.Trigger(chick, "TriggerDeath"));
         Assert.NotNull(chick.GetComponent<Rigidbody>());
         lamp.Clac();
         Assert.True(lamp.bTurnOff);
         Assert.Equal("Lampadaire_OFF", Skin(lamp));
         var other = Chick(2f, 1f);
         World.Frames(1);
-        Enter(lamp, other);
+        World.Enter(lamp, other);
         Assert.Null(other.tPlatformAmIFollowing);
         lamp.Clic();
         Assert.False(lamp.bTurnOff);
@@ -325,14 +323,14 @@ public class ChickTests
         var lamp = Lamp("LampeBleue");
         var button = Switch(true, lamp);
         World.Frames(2);
-        Assert.True(Trigger(button, "TriggerClac"));
+        Assert.True(World.Trigger(button, "TriggerClac"));
         lamp.Clac();
-        Enter(button, jack);
-        Assert.True(Trigger(button, "TriggerClic"));
-        Assert.False(Trigger(button, "TriggerClac"));
+        World.Enter(button, jack);
+        Assert.True(World.Trigger(button, "TriggerClic"));
+        Assert.False(World.Trigger(button, "TriggerClac"));
         Assert.False(lamp.bTurnOff);
         button.gameObject.SendMessage("OnTriggerExit", jack.GetComponent<Collider>());
-        Assert.True(Trigger(button, "TriggerClac"));
+        Assert.True(World.Trigger(button, "TriggerClac"));
         Assert.True(lamp.bTurnOff);
     }
 
@@ -350,10 +348,10 @@ public class ChickTests
         Assert.Equal(on, button.bSwitch);
         Assert.Equal(on, lamps[1].bIsPredator);
         Assert.Equal(!on, lamps[1].bTurnOff);
-        Enter(button, jack);
+        World.Enter(button, jack);
         Assert.Equal(!on, button.bSwitch);
         Assert.Equal(on, lamps[1].bTurnOff);
-        Enter(button, jack);
+        World.Enter(button, jack);
         Assert.Equal(!on, lamps[0].bTurnOff);
     }
 

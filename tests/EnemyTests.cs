@@ -4,20 +4,6 @@ using Xunit;
 
 public class EnemyTests
 {
-    static T Enemy<T>(string name, float limx1, float limx2, float speed) where T : MonoBehaviour
-    {
-        var enemy = World.Fill(World.Add<T>(name));
-        enemy.gameObject.AddComponent<Animator>();
-        enemy.gameObject.AddComponent<SphereCollider>();
-        enemy.gameObject.AddComponent<LightCatcher>();
-        enemy.gameObject.AddComponent<SkeletonAnimation>().skeletonData = World.Skeleton(new string[0], new string[0]);
-        typeof(T).GetField("limx1").SetValue(enemy, limx1);
-        typeof(T).GetField("limx2").SetValue(enemy, limx2);
-        typeof(T).GetField("speed").SetValue(enemy, speed);
-        enemy.gameObject.SetActive(true);
-        return enemy;
-    }
-
     static T Trap<T>() where T : MonoBehaviour
     {
         var trap = World.Fill(World.Add<T>("Piege"));
@@ -28,14 +14,12 @@ public class EnemyTests
         return trap;
     }
 
-    static void Send(Component receiver, string message, Component other) => receiver.gameObject.SendMessage(message, other.GetComponent<Collider>());
-    static bool Trigger(Component c, string name) => c.GetComponent<Animator>().GetBool(name);
 
     [Fact]
     public void ARatPatrolsBetweenItsLimitsFlippingThroughTheAnimatorStates()
     {
         World.Reset();
-        var rat = Enemy<moveRat>("Ratelot", 3f, -2f, 0f);
+        var rat = World.Enemy<moveRat>("Ratelot", 3f, -2f, 0f);
         World.Seconds(1f);
         Assert.Equal(1f, rat.speed);
         Assert.Equal(-1.5f, rat.transform.position.x, 1);
@@ -43,7 +27,7 @@ public class EnemyTests
         World.Seconds(0.5f);
         Assert.Equal(-2f, rat.transform.position.x);
         Assert.Equal(moveRat.FSM.Idle, rat.fsm);
-        Assert.True(Trigger(rat, "TriggerFlip"));
+        Assert.True(World.Trigger(rat, "TriggerFlip"));
         Assert.True(rat.AudioIG_Rat_Idle.isPlaying);
         World.Seconds(0.5f);
         Assert.Equal(-2f, rat.transform.position.x);
@@ -61,7 +45,7 @@ public class EnemyTests
     public void ACatWalksAtItsOwnSpeedAndWaitsForACutsceneToStart()
     {
         World.Reset();
-        var cat = Enemy<moveGardeChat>("GardeChat", -5f, 5f, 2f);
+        var cat = World.Enemy<moveGardeChat>("GardeChat", -5f, 5f, 2f);
         cat.waitAtStart = 1f;
         EngineJackBarau._fsm = EngineJackBarau.FSM.InCinematic;
         World.Seconds(1f);
@@ -75,15 +59,15 @@ public class EnemyTests
     public void AnEnemyCatchesTheHeroOnlyWhileWalkingAndRecoversAfterASecondAndAQuarter()
     {
         World.Reset();
-        var rat = Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
-        var cat = Enemy<moveGardeChat>("GardeChat", -50f, 50f, 1f);
+        var rat = World.Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
+        var cat = World.Enemy<moveGardeChat>("GardeChat", -50f, 50f, 1f);
         World.Frames(1);
         Assert.True(rat.HitJack());
         Assert.True(cat.HitJack());
         Assert.False(rat.HitJack());
         Assert.False(cat.HitJack());
         Assert.False(rat.GetComponent<SphereCollider>().enabled);
-        Assert.True(Trigger(rat, "TriggerCatch"));
+        Assert.True(World.Trigger(rat, "TriggerCatch"));
         World.Seconds(1.2f);
         Assert.Equal(moveRat.FSM.Catch, rat.fsm);
         World.Seconds(0.1f);
@@ -99,12 +83,12 @@ public class EnemyTests
         var deaths = new System.Collections.Generic.HashSet<moveRat.FSM>();
         for (int i = 0; i < 12; i++)
         {
-            var rat = Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
+            var rat = World.Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
             World.Frames(1);
             rat.sprotch(2.5f);
             deaths.Add(rat.fsm);
             Assert.Equal(2.5f, rat.transform.position.x);
-            Assert.True(Trigger(rat, "Trigger" + rat.fsm));
+            Assert.True(World.Trigger(rat, "Trigger" + rat.fsm));
             Assert.False(rat.GetComponent<LightCatcher>().enabled);
             Assert.True(rat.GetComponent<LightCatcher>().bTurnOff);
             moveRat.FSM death = rat.fsm;
@@ -113,7 +97,7 @@ public class EnemyTests
             Assert.Equal(2.5f, rat.transform.position.x);
         }
         Assert.Equal(new[] { moveRat.FSM.DeathA, moveRat.FSM.DeathB, moveRat.FSM.DeathC }, System.Linq.Enumerable.OrderBy(deaths, d => d));
-        var cat = Enemy<moveGardeChat>("GardeChat", -50f, 50f, 1f);
+        var cat = World.Enemy<moveGardeChat>("GardeChat", -50f, 50f, 1f);
         World.Frames(1);
         cat.sprotch(1f);
         Assert.Contains(cat.fsm, new[] { moveGardeChat.FSM.DeathA, moveGardeChat.FSM.DeathB, moveGardeChat.FSM.DeathC });
@@ -125,20 +109,20 @@ public class EnemyTests
     public void ATrapHoldsTheLastEnemyInAndSquashesItWhenItCloses()
     {
         World.Reset();
-        var rat = Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
-        var cat = Enemy<moveGardeChat>("GardeChat", -50f, 50f, 1f);
+        var rat = World.Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
+        var cat = World.Enemy<moveGardeChat>("GardeChat", -50f, 50f, 1f);
         var trap = Trap<Piege>();
         World.Frames(1);
         trap.Clac();
-        Assert.True(Trigger(trap, "TriggerClac"));
+        Assert.True(World.Trigger(trap, "TriggerClac"));
         Assert.Null(trap.skelAnim.skeleton.Skin);
-        Send(trap, "OnTriggerEnter", rat);
-        Send(trap, "OnTriggerExit", rat);
+        World.Send(trap, "OnTriggerEnter", rat);
+        World.Send(trap, "OnTriggerExit", rat);
         Assert.Null(trap.ennemy);
-        Send(trap, "OnTriggerEnter", rat);
-        Send(trap, "OnTriggerEnter", cat);
+        World.Send(trap, "OnTriggerEnter", rat);
+        World.Send(trap, "OnTriggerEnter", cat);
         trap.Clic();
-        Assert.True(Trigger(trap, "TriggerClic"));
+        Assert.True(World.Trigger(trap, "TriggerClic"));
         trap.Clac();
         Assert.Equal(0.3f, cat.transform.position.x);
         Assert.Contains("Death", cat.fsm.ToString());
@@ -150,19 +134,19 @@ public class EnemyTests
     public void AnAutomaticTrapArmsAtStartAndClosesOnAnEnteringRat()
     {
         World.Reset();
-        var rat = Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
+        var rat = World.Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
         var trap = Trap<PiegeAuto>();
         var eater = World.Add<destroyPoussin>("destroyPoussin");
         var chick = World.Obj("PetrelBarauFlyPlatform").AddComponent<SphereCollider>();
         eater.gameObject.SetActive(true);
         World.Frames(1);
-        Assert.True(Trigger(trap, "TriggerClic"));
-        Assert.False(Trigger(trap, "TriggerClac"));
-        Send(trap, "OnTriggerEnter", rat);
-        Assert.True(Trigger(trap, "TriggerClac"));
+        Assert.True(World.Trigger(trap, "TriggerClic"));
+        Assert.False(World.Trigger(trap, "TriggerClac"));
+        World.Send(trap, "OnTriggerEnter", rat);
+        Assert.True(World.Trigger(trap, "TriggerClac"));
         Assert.Contains("Death", rat.fsm.ToString());
         Assert.Equal("Blood", trap.skelAnim.skeleton.Skin.Name);
-        Send(eater, "OnTriggerEnter", chick);
+        World.Send(eater, "OnTriggerEnter", chick);
         Assert.True(chick);
     }
 }

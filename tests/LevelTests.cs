@@ -9,8 +9,6 @@ public class LevelTests
 {
     static Text Score => GameObject.Find("NbPetrels").GetComponent<Text>();
 
-    static void Enter(Component receiver, Component other) => receiver.gameObject.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
-
     [Fact]
     public void LevelFadesInEasesTheVolumesAndWithNoChickLeftLosesToScene4()
     {
@@ -148,33 +146,20 @@ public class LevelTests
         Assert.Equal("2 / 3 pétrels", Score.text);
     }
 
-    static moveRat Rat(float x)
-    {
-        var rat = World.Fill(World.Add<moveRat>("Ratelot"));
-        rat.gameObject.AddComponent<Animator>();
-        rat.gameObject.AddComponent<SphereCollider>();
-        rat.gameObject.AddComponent<SkeletonAnimation>().skeletonData = World.Skeleton(new string[0], new string[0]);
-        rat.transform.position = new Vector3(x, 0f, 0f);
-        rat.limx1 = -50f;
-        rat.limx2 = 50f;
-        rat.gameObject.SetActive(true);
-        return rat;
-    }
-
     [Fact]
     public void AWalkingRatKnocksTheHeroAwayAndAnIdleOneDoesNot()
     {
         World.Reset();
         var (jack, _) = World.Level();
-        moveRat rat = Rat(-0.1f);
+        moveRat rat = World.Enemy<moveRat>("Ratelot", -50f, 50f, 1f);
         World.Seconds(1.1f);
         rat.fsm = moveRat.FSM.Idle;
         rat.transform.position = new Vector3(-0.1f, 0f, 0f);
-        Enter(jack, rat);
+        World.Enter(jack, rat);
         Assert.Equal(0f, jack.lapsNextPush);
         rat.fsm = moveRat.FSM.Walk;
         float x = jack.transform.position.x;
-        Enter(jack, rat);
+        World.Enter(jack, rat);
         Assert.Equal(0.5f, jack.v3RatJack.x);
         Assert.Equal(moveRat.FSM.Catch, rat.fsm);
         Assert.True(jack.GetComponent<Animator>().GetBool("TriggerHit"));
@@ -193,7 +178,7 @@ public class LevelTests
         bottle.numBottle = 4;
         bottle.gameObject.SetActive(true);
         World.Frames(1);
-        Enter(bottle, jack);
+        World.Enter(bottle, jack);
         Assert.Equal(1, PlayerPrefs.GetInt("PARCHEMIN4"));
         Assert.Equal(4, PlayerPrefs.GetInt("PARCHEMINSELECTED"));
         Assert.Equal(120, bottle.GetComponent<Renderer>().sortingOrder);
@@ -202,7 +187,7 @@ public class LevelTests
         World.Seconds(0.2f);
         Assert.True(JackBarauController._bottleFound.gameObject.activeSelf);
         PlayerPrefs.SetInt("PARCHEMINSELECTED", 9);
-        Enter(bottle, jack);
+        World.Enter(bottle, jack);
         Assert.Equal(9, PlayerPrefs.GetInt("PARCHEMINSELECTED"));
     }
 
@@ -216,7 +201,7 @@ public class LevelTests
         turtle.SetActive(true);
         Cinematic cine = World.Cutscene(Cinematic.CinematicType.Normal, turtle, "Bonjour", "Salut toi", "Hello", "Hi you");
         World.Seconds(1.1f);
-        Enter(cine, jack);
+        World.Enter(cine, jack);
         World.Seconds(0.2f);
         Assert.Equal(EngineJackBarau.FSM.InCinematic, EngineJackBarau._fsm);
         Assert.Equal("He", cine.textDialog.text.Substring(0, 2));
@@ -245,7 +230,7 @@ public class LevelTests
         simpleTestFirstTime._bFrench = true;
         Cinematic cine = World.Cutscene(Cinematic.CinematicType.Scenar, jack.gameObject, "Bonjour", "Hello");
         World.Seconds(1.1f);
-        Enter(cine, jack);
+        World.Enter(cine, jack);
         World.Seconds(1f);
         Assert.Equal("Bonjour", cine.textDialog.text);
         Assert.Equal("(Passer la cinématique)", cine.textSkip.text);
@@ -260,7 +245,7 @@ public class LevelTests
         World.Trail(jack, 1);
         Cinematic lose = World.Cutscene(Cinematic.CinematicType.EndLoose, jack.gameObject, "Non", "No");
         World.Seconds(1.1f);
-        Enter(lose, jack);
+        World.Enter(lose, jack);
         Assert.False(lose.enabled);
         Assert.False(lose.textSkip.enabled);
         Assert.False(lose.bDialogTriggered);
@@ -276,7 +261,7 @@ public class LevelTests
         World.Trail(jack, 2);
         Cinematic win = World.Cutscene(Cinematic.CinematicType.EndWin, jack.gameObject, "Oui", "Yes");
         World.Seconds(1.1f);
-        Enter(win, jack);
+        World.Enter(win, jack);
         win.skip();
         Assert.False(win.bEndingDialog);
         World.Seconds(5.5f);
@@ -298,7 +283,7 @@ public class LevelTests
         Cinematic cine = World.Cutscene(Cinematic.CinematicType.Normal, jack.gameObject, "Oui", "Yes");
         cine.bLevel5_10_15 = true;
         World.Seconds(1.1f);
-        Enter(cine, jack);
+        World.Enter(cine, jack);
         World.Seconds(5.5f);
         Assert.Equal(expected, PlayerPrefs.GetInt("NUMLEVELACTUAL"));
         Assert.Equal(11, SceneManager.GetActiveScene().buildIndex);
@@ -315,7 +300,7 @@ public class LevelTests
         World.Seconds(1.1f);
         Assert.False(zone.Turtle.activeSelf);
         var ccam = Camera.main.GetComponent<ConstrainedCamera>();
-        Enter(zone, jack);
+        World.Enter(zone, jack);
         Assert.True(zone.Turtle.activeSelf);
         Assert.Equal(110f, ccam.max.x);
         Assert.Equal(-110f, ccam.min.y);

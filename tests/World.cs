@@ -159,6 +159,29 @@ static class World
         return cine;
     }
 
+    /// <summary>Delivers a trigger message, as the physics would where the two colliders overlap.</summary>
+    public static void Send(Component receiver, string message, Component other) =>
+        receiver.gameObject.SendMessage(message, other.GetComponent<Collider>());
+
+    public static void Enter(Component receiver, Component other) => Send(receiver, "OnTriggerEnter", other);
+
+    public static bool Trigger(Component c, string name) => c.GetComponent<Animator>().GetBool(name);
+
+    /// <summary>A rat or cat (moveRat, moveGardeChat) at x = 0 patrolling between limx1 and limx2.</summary>
+    public static T Enemy<T>(string name, float limx1, float limx2, float speed) where T : MonoBehaviour
+    {
+        var enemy = Fill(Add<T>(name));
+        enemy.gameObject.AddComponent<Animator>();
+        enemy.gameObject.AddComponent<SphereCollider>();
+        enemy.gameObject.AddComponent<LightCatcher>();
+        enemy.gameObject.AddComponent<SkeletonAnimation>().skeletonData = Skeleton(new string[0], new string[0]);
+        typeof(T).GetField("limx1").SetValue(enemy, limx1);
+        typeof(T).GetField("limx2").SetValue(enemy, limx2);
+        typeof(T).GetField("speed").SetValue(enemy, speed);
+        enemy.gameObject.SetActive(true);
+        return enemy;
+    }
+
     public static void Frames(int count, float dt = 0.02f)
     {
         for (int i = 0; i < count; i++) Engine.Frame(dt);
