@@ -147,7 +147,7 @@ public class LightCatcher : MonoBehaviour {
 				}
 				// poussin dernier suiveur ?
 
-				if(npp.tPlatformAmIFollowing !=null && npp.tPlatformAmIFollowing.gameObject.name.Contains("PetrelBarauFlyPlatform"))
+				if(npp.tPlatformIsFollowingMyTail == null && npp.tPlatformAmIFollowing !=null && npp.tPlatformAmIFollowing.gameObject.name.Contains("PetrelBarauFlyPlatform"))
 				{
 					npp.tPlatformAmIFollowing.gameObject.GetComponent<NavmeshToPlatformerPoussin>().tPlatformIsFollowingMyTail = null;
 				}

@@ -1,6 +1,7 @@
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.UI;
 using Xunit;
 
 public class ChickTests
@@ -252,6 +253,18 @@ public class ChickTests
         World.Frames(1);
         World.Enter(weaker, chicks[0]);
         Assert.Same(lamp.transform, chicks[0].tPlatformAmIFollowing);
+
+        // Caught back, the trail is hero → 1 → 2 → 0: a cut of the middle chick leaves hero → 1 → 0.
+        World.Seconds(2.1f);
+        World.Enter(sphere, chicks[2]);
+        World.Enter(sphere, chicks[0]);
+        World.Seconds(6.1f);
+        World.Enter(lamp, chicks[2]);
+        World.Frames(2);
+        Assert.Same(chicks[1].transform, jack.tPlatformIsFollowingMyTail);
+        Assert.Same(chicks[0].transform, chicks[1].tPlatformIsFollowingMyTail);
+        Assert.Null(chicks[0].tPlatformIsFollowingMyTail);
+        Assert.Equal("2 / 3 petrels", GameObject.Find("NbPetrels").GetComponent<Text>().text);
     }
 
     [Fact]
