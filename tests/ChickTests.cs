@@ -1,7 +1,6 @@
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.UI;
 using Xunit;
 
 public class ChickTests
@@ -264,7 +263,7 @@ public class ChickTests
         Assert.Same(chicks[1].transform, jack.tPlatformIsFollowingMyTail);
         Assert.Same(chicks[0].transform, chicks[1].tPlatformIsFollowingMyTail);
         Assert.Null(chicks[0].tPlatformIsFollowingMyTail);
-        Assert.Equal("2 / 3 petrels", GameObject.Find("NbPetrels").GetComponent<Text>().text);
+        Assert.Equal("2 / 3 petrels", World.Score.text);
     }
 
     [Fact]

@@ -7,8 +7,6 @@ using Xunit;
 
 public class LevelTests
 {
-    static Text Score => GameObject.Find("NbPetrels").GetComponent<Text>();
-
     [Fact]
     public void LevelFadesInEasesTheVolumesAndWithNoChickLeftLosesToScene4()
     {
@@ -121,29 +119,29 @@ public class LevelTests
         var trail = World.Trail(jack, 2);
         jack.tPlatformIsFollowingMyTail = null;
         World.Frames(2);
-        Assert.Equal("0 / 3 petrel", Score.text);
+        Assert.Equal("0 / 3 petrel", World.Score.text);
         jack.tPlatformIsFollowingMyTail = trail[0].transform;
         trail[0].tPlatformIsFollowingMyTail = null;
         World.Frames(2);
-        Assert.Equal("1 / 3 petrel", Score.text);
+        Assert.Equal("1 / 3 petrel", World.Score.text);
         trail[0].tPlatformIsFollowingMyTail = trail[1].transform;
         World.Frames(2);
-        Assert.Equal("2 / 3 petrels", Score.text);
+        Assert.Equal("2 / 3 petrels", World.Score.text);
         simpleTestFirstTime._bFrench = true;
         trail[1].tPlatformIsFollowingMyTail = trail[0].transform;
         World.Frames(2);
         Assert.Equal(2, JackBarauController._nbPoussins);
         trail[0].tPlatformIsFollowingMyTail = null;
         World.Frames(2);
-        Assert.Equal("1 / 3 pétrel", Score.text);
+        Assert.Equal("1 / 3 pétrel", World.Score.text);
         jack.tPlatformIsFollowingMyTail = null;
         World.Frames(2);
-        Assert.Equal("0 / 3 pétrel", Score.text);
+        Assert.Equal("0 / 3 pétrel", World.Score.text);
         jack.tPlatformIsFollowingMyTail = trail[0].transform;
         trail[0].tPlatformIsFollowingMyTail = trail[1].transform;
         trail[1].tPlatformIsFollowingMyTail = null;
         World.Frames(2);
-        Assert.Equal("2 / 3 pétrels", Score.text);
+        Assert.Equal("2 / 3 pétrels", World.Score.text);
     }
 
     [Fact]

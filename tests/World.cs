@@ -165,6 +165,8 @@ static class World
 
     public static void Enter(Component receiver, Component other) => Send(receiver, "OnTriggerEnter", other);
 
+    public static Text Score => GameObject.Find("NbPetrels").GetComponent<Text>();
+
     public static bool Trigger(Component c, string name) => c.GetComponent<Animator>().GetBool(name);
 
     /// <summary>A rat or cat (moveRat, moveGardeChat) at x = 0 patrolling between limx1 and limx2.</summary>
