@@ -195,9 +195,9 @@ public class Cinematic : MonoBehaviour {
                     }
                     else
                     {
-                        // The previous speaker is paused only when the next line belongs to a
-                        // differently named object, so the same speaker keeps animating.
-                        if (prota != null && prota.GetComponent<Animator>() != null && prota.name != persoList[idDialog].name)
+                        // The previous speaker is paused only when the next line belongs to no
+                        // object or to a differently named one, so the same speaker keeps animating.
+                        if (prota != null && prota.GetComponent<Animator>() != null && (persoList[idDialog] == null || prota.name != persoList[idDialog].name))
                         {
                             prota.GetComponent<Animator>().SetTrigger(BlablaPauseStateTrigger);
                         }
@@ -317,7 +317,8 @@ public class Cinematic : MonoBehaviour {
             go = coll.transform.parent.gameObject;
         }
 
-        if (go.name == "JackPlatform")
+        // A cutscene already running ignores a second entry (Jack and his Influence child).
+        if (go.name == "JackPlatform" && !bDialogTriggered)
         {
             jack = go;
             switch (cinematicType)
@@ -369,6 +370,8 @@ public class Cinematic : MonoBehaviour {
         idDialog = -1;
         prota = null;
         bDialogTriggered = true;
+        // A cutscene that an end trigger switched off still starts here, so Update must run.
+        this.enabled = true;
         oldCamSize = cam.orthographicSize;
         bEndingDialog = false;
         lapsImgBlk = 1f;

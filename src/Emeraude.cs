@@ -20,6 +20,6 @@ public ConstrainedCamera ccam;
         // Moves only while the main camera follows this object.
         if (ccam.target != gameObject.transform) return;
         // One unit per second, whatever the frame rate.
-        gameObject.transform.Translate(Time.deltaTime * 1f * transform.right);
+        gameObject.transform.Translate(Time.deltaTime * 1f * Vector3.right);
     }
 }

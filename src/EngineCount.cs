@@ -125,7 +125,7 @@ public class EngineCount : MonoBehaviour {
 	void Start(){
 
 		//Leaderboard
-		daysLeft = DateTime.Parse("5/2/2017 8:00:01 AM"); 
+		daysLeft = DateTime.Parse("5/2/2017 8:00:01 AM", System.Globalization.CultureInfo.InvariantCulture); 
 		startDate = DateTime.Now;
 
 		//Witness
@@ -327,7 +327,7 @@ public class EngineCount : MonoBehaviour {
 			}
 			loadingText.color = new Color (loadingText.color.r, loadingText.color.g, loadingText.color.b, Mathf.Lerp (loadingText.color.a, 1, percent));
 			sliderBackgroundImg.color = new Color (sliderBackgroundImg.color.r, sliderBackgroundImg.color.g, sliderBackgroundImg.color.b, Mathf.Lerp (sliderBackgroundImg.color.a, 1, percent));
-			sliderFillImg.color = new Color (sliderFillImg.color.r, sliderFillImg.color.g, sliderFillImg.color.b, Mathf.Lerp (sliderBackgroundImg.color.a, 1, percent));
+			sliderFillImg.color = new Color (sliderFillImg.color.r, sliderFillImg.color.g, sliderFillImg.color.b, Mathf.Lerp (sliderFillImg.color.a, 1, percent));
 		} else if (bSceneDone && (bPanelAppeared==false)) {
 			int witnessnumlevelactual = PlayerPrefs.GetInt ("NUMLEVELACTUAL");
 			bPanelAppeared=true;
@@ -532,6 +532,7 @@ public class EngineCount : MonoBehaviour {
 		rt.Create ();
 		Camera.main.targetTexture = rt;
 		Camera.main.Render ();
+		Destroy (image);
 		image = new Texture2D(Screen.width,Screen.height,TextureFormat.RGB24,false);
 		RenderTexture.active = rt;
 		image.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);

@@ -204,15 +204,15 @@ public class EngineJackBarau : MonoBehaviour {
 				}	
 				break;
 			case FSM.FadeOut:
-				// Volumes follow the same percent as the overlay, so picture and sound fade out
-				// together before the scene loads.
+				// Volumes scale their eased level by the overlay's percent, so picture and sound
+				// fade out together before the scene loads.
 				percent-=Time.deltaTime;
 				if(percent<0){
 					percent=0.0f;
 					SceneManager.LoadScene(_witchSceneNext);
 				}
-				myAMG_IG_FX[0].audioMixer.SetFloat("IG_FXTOT_Volume", percent*80 - 80);
-				myAMG_IG_Music[0].audioMixer.SetFloat("IG_Music_Volume", percent*80 - 80);
+				myAMG_IG_FX[0].audioMixer.SetFloat("IG_FXTOT_Volume", percent*percentFX*80 - 80);
+				myAMG_IG_Music[0].audioMixer.SetFloat("IG_Music_Volume", percent*percentMusic*80 - 80);
 				splash.color = new Color(0.0f,0.0f,0.0f,1-percent);
 				FadeSprRd.color = new Color(0.0f,0.0f,0.0f,1-percent);
 				break;

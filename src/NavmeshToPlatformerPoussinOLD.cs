@@ -162,6 +162,10 @@ public class NavmeshToPlatformerPoussinOLD : MonoBehaviour {
 				EventNameNext = Fly_idle2EventName;
 			}
 		}
+		else if(EventNameNext == Fly_idle2EventName || EventNameNext == Fly_idle3EventName)
+		{
+			EventNameNext = Fly_idleEventName;
+		}
 		skeletonAnimation.AnimationName = EventNameNext;
 
 		

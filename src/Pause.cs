@@ -68,6 +68,6 @@ public class Pause : MonoBehaviour {
         Time.timeScale = 1;
         pausePanel.SetActive(false);
         _bPaused = false;
-		AudioMM_BtClick.PlayScheduled(AudioSettings.dspTime);
+		AudioMM_BtClickOff.PlayScheduled(AudioSettings.dspTime);
     }
 }

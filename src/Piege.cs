@@ -56,7 +56,7 @@ public class Piege : MonoBehaviour {
     if(ennemy == null){
       return;
     }
-    if(coll.gameObject.name.Contains("Rat") || coll.gameObject.name.Contains("Chat")){
+    if(coll.gameObject == ennemy){
       ennemy = null;
     }
   }

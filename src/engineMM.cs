@@ -490,7 +490,7 @@ public class engineMM : MonoBehaviour
                     }
                 }
                 {
-                    if ((parcheminSelected >= 0) && (parcheminSelected < bts.Length) && (btLvl[parcheminSelected].IsInteractable()))
+                    if ((parcheminSelected >= 0) && (parcheminSelected < bts.Length) && (bts[parcheminSelected].enabled))
                     {
                         selectSize += Time.deltaTime * selectDir * 0.5f;
                         if (selectSize > 1f)
@@ -572,8 +572,8 @@ public class engineMM : MonoBehaviour
                     else
                     {
                         ri.color = new Color(ri.color.r, ri.color.g, ri.color.b, percFade);
-                        myAMG_MM_FX[0].audioMixer.SetFloat("IM_FXTOT_Volume", (percFade * 80f - 80f));
-                        myAMG_MM_Music[0].audioMixer.SetFloat("IM_Music_Volume", (percFade * 80f - 80f));
+                        myAMG_MM_FX[0].audioMixer.SetFloat("IG_FXTOT_Volume", (percFade * 80f - 80f));
+                        myAMG_MM_Music[0].audioMixer.SetFloat("IG_Music_Volume", (percFade * 80f - 80f));
                         break;
                     }
                 }
@@ -611,6 +611,7 @@ public class engineMM : MonoBehaviour
         rt.Create();
         Camera.main.targetTexture = rt;
         Camera.main.Render();
+        Destroy(image);
         image = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 
         RenderTexture.active = rt;
@@ -758,6 +759,7 @@ public class engineMM : MonoBehaviour
         message = message.Replace("NEWLINE", "\n");
 
         bSkipAllowed = false;
+        StopCoroutine( "TypeText" );
         StartCoroutine( "TypeText", textParcheminActual );
 
         AudioMM_BtParcheminOpen.PlayScheduled( AudioSettings.dspTime );

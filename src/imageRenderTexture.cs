@@ -14,6 +14,7 @@ public class imageRenderTexture : MonoBehaviour
 		Camera.main.targetTexture = rt;
 		Camera.main.Render();
 		
+		Destroy(image);
 		image = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 		// ReadPixels reads from the active render texture, so rt must be active first.
 		RenderTexture.active = rt;

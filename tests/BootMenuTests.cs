@@ -210,15 +210,18 @@ public class BootMenuTests
         Assert.False(mm.images[2].enabled);
         Assert.False(mm.bts[0].enabled);
         Assert.Equal(11, mm.parcheminSelected);
+        Texture first = mm.RawImageForFade.GetComponent<RawImage>().texture;
         mm.btRetourBottles();
+        Assert.True(first == null);
         Assert.True(mm.panelMapIslandEN.activeSelf);
         Assert.False(mm.panelBottles.activeSelf);
     }
 
     [Fact]
-    public void TheSelectedBottleOfAnOpenLevelPulses()
+    public void TheSelectedFoundBottlePulses()
     {
         World.Reset();
+        PlayerPrefs.SetInt("PARCHEMIN0", 1);
         var mm = Menu(firstTime: false);
         mm.btBottles();
         World.Seconds(0.1f);

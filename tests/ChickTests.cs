@@ -397,5 +397,10 @@ public class ChickTests
         chick.tObjOnNavMesh.rotation = Quaternion.Euler(0f, 270f, 0f);
         World.Seconds(1.1f);
         Assert.False(spine.skeleton.FlipX);
+        var done = new System.Collections.Generic.List<string>();
+        spine.state.Complete += te => done.Add(te.animation.name);
+        World.Seconds(60f);
+        Assert.Contains("Fly_idle3", done);
+        for (int i = 1; i < done.Count; i++) Assert.True(done[i - 1] == "Fly_idle" || done[i] == "Fly_idle");
     }
 }

@@ -32,6 +32,7 @@ public class LevelTests
     public void ReplayAndMenuButtonsActOnlyWhilePaused()
     {
         World.Reset();
+        PlayerPrefs.SetInt("TOGGLESOUND", 1);
         var (_, engine) = World.Level(7);
         World.Seconds(1.1f);
         engine.btReplay();
@@ -45,6 +46,8 @@ public class LevelTests
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Pause._bPaused);
         Assert.Equal(0, NavmeshToPlatformerPoussin._nbPoussinsRef);
+        World.Frames(1);
+        Assert.Equal(-80f, World.Volume(engine.myAM, "IG_FXTOT_Volume"));
         World.Seconds(1.1f);
         Assert.Equal(7, SceneManager.GetActiveScene().buildIndex);
 
@@ -226,12 +229,15 @@ public class LevelTests
         World.Reset();
         var (jack, _) = World.Level();
         simpleTestFirstTime._bFrench = true;
-        Cinematic cine = World.Cutscene(Cinematic.CinematicType.Scenar, jack.gameObject, "Bonjour", "Hello");
+        Cinematic cine = World.Cutscene(Cinematic.CinematicType.Scenar, jack.gameObject, "Bonjour", "Salut", "Hello", "Hi");
+        cine.persoList[1] = null;
         World.Seconds(1.1f);
         World.Enter(cine, jack);
         World.Seconds(1f);
         Assert.Equal("Bonjour", cine.textDialog.text);
         Assert.Equal("(Passer la cinématique)", cine.textSkip.text);
+        World.Seconds(1f);
+        Assert.Equal("Salut", cine.textDialog.text);
     }
 
     [Fact]
@@ -248,6 +254,11 @@ public class LevelTests
         Assert.False(lose.textSkip.enabled);
         Assert.False(lose.bDialogTriggered);
         Assert.Equal(EngineJackBarau.FSM.InGame, EngineJackBarau._fsm);
+        jack.tPlatformIsFollowingMyTail = null;
+        World.Frames(1);
+        World.Enter(lose, jack);
+        World.Seconds(6f);
+        Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
     }
 
     [Fact]
@@ -336,6 +347,9 @@ public class LevelTests
         World.Seconds(2f);
         Assert.Equal(2f, gem.transform.position.x, 1);
         Assert.Equal(1f, cam.transform.position.y, 1);
+        gem.transform.eulerAngles = new Vector3(0f, 0f, 90f);
+        World.Seconds(1f);
+        Assert.Equal(1f, gem.transform.position.y, 1);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,7 +36,11 @@ public class ResultsTests
     {
         World.Reset();
         var results = Results(6, 4, 7);
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
         World.Frames(1);
+        CultureInfo.CurrentCulture = before;
+        Assert.Equal(new System.DateTime(2017, 5, 2, 8, 0, 1), results.daysLeft);
         Assert.Equal("--- Level 3 ---", results.textLevel.text);
         Assert.False(results.listPoussins[6].activeSelf);
         Assert.True(results.listPoussins[5].activeSelf);

@@ -295,8 +295,15 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName, object value = null) =>
-            StartCoroutine((IEnumerator)Engine.Send(this, methodName, value));
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            Coroutine c = StartCoroutine((IEnumerator)Engine.Send(this, methodName, value));
+            c.method = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(string methodName) =>
+            Engine.coroutines.ForEach(c => { if (c.owner == this && c.method == methodName) c.done = true; });
 
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Invocation { owner = this, method = methodName, time = Time.time + time });
@@ -317,6 +324,7 @@ namespace UnityEngine
     public class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
+        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         object waitingFor;
