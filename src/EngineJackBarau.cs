@@ -75,7 +75,7 @@ public class EngineJackBarau : MonoBehaviour {
 		FadeSprRd = FadeSpr.GetComponent<SpriteRenderer>();
 		FadeSprRd.color = new Color(0.0f,0.0f,0.0f,1-percent);
 		
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		_WalkableQuadY = GameObject.Find("WalkableQuad").transform.position.y;
 		

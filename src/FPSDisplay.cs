@@ -9,8 +9,8 @@ public class FPSDisplay : MonoBehaviour
 	
 	void Start(){
 		//size of FPS display
-		fsize = (int)(Screen.height*2/50);
-		scrHeight = (int)(Screen.height*2/100);
+		fsize = Screen.height*2/50;
+		scrHeight = Screen.height*2/100;
 	}
 	
 	void Update(){

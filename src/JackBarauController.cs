@@ -336,8 +336,8 @@ using UnityEngine.SceneManagement;
 						posTouch.y=Mathf.Clamp(posTouch.y, 0, Screen.height);
 						posTouch.z=10;
 
-						percentTouchWidth = Mathf.Clamp01((float)posTouch.x/(float)Screen.width);
-						percentTouchHeight = Mathf.Clamp01((float)posTouch.y/(float)Screen.height);
+						percentTouchWidth = Mathf.Clamp01(posTouch.x/Screen.width);
+						percentTouchHeight = Mathf.Clamp01(posTouch.y/Screen.height);
 
 						// Maps touch width to a direction. 50% gives 0, 60% gives 0.4, and 75% or
 						// more gives 1.

@@ -17,9 +17,9 @@ public class SafeZone : MonoBehaviour {
     Turtle.SetActive(false);
     lapsImgBlk = 0;
     imgblk = GameObject.Find("ImageBlackForCinematic_Down").GetComponent<Image>();
-    imgblk.color = new Color((float)0, (float)0, (float)0, lapsImgBlk);
+    imgblk.color = new Color(0f, 0f, 0f, lapsImgBlk);
     imgblkup = GameObject.Find("ImageBlackForCinematic_Up").GetComponent<Image>();
-    imgblkup.color = new Color((float)0, (float)0, (float)0, lapsImgBlk);
+    imgblkup.color = new Color(0f, 0f, 0f, lapsImgBlk);
 
     cam = Camera.main;
     ccam = cam.GetComponent<ConstrainedCamera>();
@@ -33,8 +33,8 @@ public class SafeZone : MonoBehaviour {
     if(EngineJackBarau._fsm != EngineJackBarau.FSM.InGame){
       lapsImgBlk += Time.deltaTime;
       if(lapsImgBlk > 1.0f)lapsImgBlk = 1.0f;
-      imgblk.color = new Color((float)0, (float)0, (float)0, lapsImgBlk);
-      imgblkup.color = new Color((float)0, (float)0, (float)0, lapsImgBlk);
+      imgblk.color = new Color(0f, 0f, 0f, lapsImgBlk);
+      imgblkup.color = new Color(0f, 0f, 0f, lapsImgBlk);
 
       lapsCamZoom += Time.deltaTime/10;
       if(lapsCamZoom > 1.0f)lapsCamZoom = 1.0f;
@@ -49,8 +49,8 @@ public class SafeZone : MonoBehaviour {
     if(coll.gameObject.name == "JackPlatform"){
       Turtle.SetActive(true);
       // Widens the camera bounds by 10 units to the right and downward on every entry.
-      ccam.max.x += (float)10;
-      ccam.min.y -= (float)10;
+      ccam.max.x += 10f;
+      ccam.min.y -= 10f;
 
       EngineJackBarau._fsm = EngineJackBarau.FSM.InCinematic;
     }

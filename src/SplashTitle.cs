@@ -23,7 +23,7 @@ public class SplashTitle : MonoBehaviour {
   void Start () {
     percent = 0.0f;
     dir     = 1.0f;
-    splash.color = new Color ((float)1, (float)1, (float)1, 0.0f);
+    splash.color = new Color (1, 1, 1, 0.0f);
     wait = 0.0f;
 
     bNowWait = false;
