@@ -388,10 +388,9 @@ public class EngineCount : MonoBehaviour {
 
 
 	public void btRestart(){
-		int zero = 0;
-		NavmeshToPlatformerPoussin._nbPoussinsAtStart = zero;
-		NavmeshToPlatformerPoussin._nbPoussinsRef = zero;
-		JackBarauController._nbPoussins = zero;
+		NavmeshToPlatformerPoussin._nbPoussinsAtStart = 0;
+		NavmeshToPlatformerPoussin._nbPoussinsRef = 0;
+		JackBarauController._nbPoussins = 0;
 		dir = -1;
 		percent = 0;
 		PanelCountDown.SetActive (false);
@@ -407,10 +406,9 @@ public class EngineCount : MonoBehaviour {
 		AudioMM_LevelLaunch.PlayScheduled (AudioSettings.dspTime);
 	}
 	public void btNext(){
-		int zero = 0;
-		NavmeshToPlatformerPoussin._nbPoussinsAtStart = zero;
-		NavmeshToPlatformerPoussin._nbPoussinsRef = zero;
-		JackBarauController._nbPoussins = zero;
+		NavmeshToPlatformerPoussin._nbPoussinsAtStart = 0;
+		NavmeshToPlatformerPoussin._nbPoussinsRef = 0;
+		JackBarauController._nbPoussins = 0;
 		dir = -1;
 		percent = 0;
 		loadingBar.gameObject.SetActive (true);
@@ -431,10 +429,9 @@ public class EngineCount : MonoBehaviour {
 	}
 
 	public void btMM(){
-		int zero = 0;
-		NavmeshToPlatformerPoussin._nbPoussinsAtStart = zero;
-		NavmeshToPlatformerPoussin._nbPoussinsRef = zero;
-		JackBarauController._nbPoussins = zero;
+		NavmeshToPlatformerPoussin._nbPoussinsAtStart = 0;
+		NavmeshToPlatformerPoussin._nbPoussinsRef = 0;
+		JackBarauController._nbPoussins = 0;
 		dir = -1;
 		percent = 0;
 		PanelCountDown.SetActive (false);

@@ -285,8 +285,7 @@ using UnityEngine.SceneManagement;
 			newX = 0;
 			bool bAttachingTouch = false;
 			
-			FSM _stm = _fsm;
-			switch (_stm) {
+			switch (_fsm) {
 				case FSM.InCinematic:
 				{
 					// The cinematic ends when the Animator clears the Blabla bool. Control then

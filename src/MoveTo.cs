@@ -15,10 +15,9 @@ public class MoveTo : MonoBehaviour {
 	void Start () {
 		whatthe = GameObject.Find("WalkableQuad").transform.position.y;
 		agent = GetComponent<NavMeshAgent>();
-		Transform tra = gameObject.transform;
 		Vector3 dest = oldPos = new Vector3(goal.position.x, whatthe ,goal.position.z); 
 		 agent.destination = dest;
-		tra.position = dest;
+		transform.position = dest;
 		positionThrown = Vector3.zero;
 		lapsThrown = 0;
 	}
