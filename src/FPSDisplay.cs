@@ -5,12 +5,12 @@ public class FPSDisplay : MonoBehaviour
 	
 	float deltaTime = 0.0f;
 	int fsize;
-	int scrHeight;
+	int labelHeight;
 	
 	void Start(){
 		//size of FPS display
 		fsize = Screen.height*2/50;
-		scrHeight = Screen.height*2/100;
+		labelHeight = Screen.height*2/100;
 	}
 	
 	void Update(){
@@ -21,7 +21,7 @@ public class FPSDisplay : MonoBehaviour
 	void  OnGUI  ()  {		
 		if(Pause._bPaused==false){
 		GUIStyle style = new GUIStyle();
-		Rect rect = new Rect(0, 0, Screen.width, scrHeight);
+		Rect rect = new Rect(0, 0, Screen.width, labelHeight);
 		style.alignment = TextAnchor.UpperLeft;
 		style.fontSize = fsize ;
 		style.normal.textColor = Color.white;

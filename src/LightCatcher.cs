@@ -105,15 +105,15 @@ public class LightCatcher : MonoBehaviour {
 		}
 		else if(!bTurnOff && coll.gameObject.name.Contains("PetrelBarauFlyPlatform"))
 		{
-			int nbdrum = 0;
+			int nbFramesWaited = 0;
 			while(JackBarauController._bCalculating)
 			{
-				nbdrum++;
+				nbFramesWaited++;
 				yield return null;
 			}
 
-			if(nbdrum>0)
-				Debug.Log("drumdelilah..." + nbdrum);
+			if(nbFramesWaited>0)
+				Debug.Log("drumdelilah..." + nbFramesWaited);
 
 			NavmeshToPlatformerPoussin npp = coll.gameObject.GetComponent<NavmeshToPlatformerPoussin>();
 			if(npp == null)

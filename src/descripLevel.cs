@@ -117,9 +117,9 @@ public class descripLevel : MonoBehaviour {
 
       // The shown number is one-based and padded to two digits: numLevel 3 shows "04", and 9 shows
       // "10".
-      int t2 = numLevel+1;
-      string nstr = t2.ToString();
-      if(t2<10)nstr = "0"+nstr;
+      int numShown = numLevel+1;
+      string nstr = numShown.ToString();
+      if(numShown<10)nstr = "0"+nstr;
       skelAnim.skeleton.SetAttachment("Numero",nstr);
 
     }

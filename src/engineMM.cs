@@ -241,22 +241,22 @@ public class engineMM : MonoBehaviour
         }
         GameObject.Find("simpleTestFirstTime").GetComponent<simpleTestFirstTime>().bFirstTime = false;
 
-        int cptTemp = 0;
+        int nbBottlesFound = 0;
         for (int i = 0; i != images.Length; i++)
         {
             if (PlayerPrefs.GetInt("PARCHEMIN" + i) == 1)
             {
-                cptTemp++;
+                nbBottlesFound++;
             }
         }
 
         if (simpleTestFirstTime._bFrench == true)
         {
-            TextNbBottles.GetComponent<Text>().text = cptTemp + "/12 Bouteilles";
+            TextNbBottles.GetComponent<Text>().text = nbBottlesFound + "/12 Bouteilles";
         }
         else
         {
-            TextNbBottles.GetComponent<Text>().text = cptTemp + "/12 Bottles";
+            TextNbBottles.GetComponent<Text>().text = nbBottlesFound + "/12 Bottles";
         }
 
         //Récupérer l'activation séparé de part et d'autre du mixer

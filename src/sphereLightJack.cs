@@ -26,15 +26,15 @@ public class sphereLightJack : MonoBehaviour
 
 	IEnumerator ontrigIte(Collider coll)
 	{
-		int nbdroum  = 0;
-		// Waits whole frames while _bCalculating is set; nbdroum counts them for the log.
+		int nbFramesWaited  = 0;
+		// Waits whole frames while _bCalculating is set; nbFramesWaited counts them for the log.
 		while(JackBarauController._bCalculating)
 		{
-			nbdroum++;
+			nbFramesWaited++;
 			yield return null;
 		}
-		if (nbdroum > 0)
-			Debug.Log ("droumdelilah..." + nbdroum);
+		if (nbFramesWaited > 0)
+			Debug.Log ("droumdelilah..." + nbFramesWaited);
 		if (coll.gameObject.name.Contains("PetrelBarauFlyPlatform"))
 		{
 			NavmeshToPlatformerPoussin ntpp = coll.gameObject.GetComponent<NavmeshToPlatformerPoussin>();
