@@ -307,7 +307,7 @@ using UnityEngine.SceneManagement;
 				
 				default:
 				{
-					// [x] Classic control-based input
+					// Classic control-based input
 					if(EngineJackBarau._fsm!=EngineJackBarau.FSM.FadeIn && EngineJackBarau._fsm!=EngineJackBarau.FSM.FadeOut)
 					{
 						// Touches are ignored while the engine fades in or out.
@@ -463,7 +463,7 @@ using UnityEngine.SceneManagement;
 				animator.ResetTrigger(LandStateTrigger);
 				animator.ResetTrigger(HitStateTrigger);
 				
-				animator.SetTrigger("TriggerFlip");
+				animator.SetTrigger(FlipStateTrigger);
 			}
 			else if(newX < 0 && oldX > 0 && skelAnim.skeleton.FlipX)
 			{
@@ -475,13 +475,13 @@ using UnityEngine.SceneManagement;
 				animator.ResetTrigger(LandStateTrigger);
 				animator.ResetTrigger(HitStateTrigger);
 				
-				animator.SetTrigger("TriggerFlip");
+				animator.SetTrigger(FlipStateTrigger);
 			}
 			else
 			{
 				if(EngineJackBarau._fsm == EngineJackBarau.FSM.InGame)
 				{
-					// [x] if screenDown
+					// if screenDown
 					if(  (Input.GetMouseButtonDown(0) && lapsNextPush==0) || bHitStart==true)
 					{
 						bHitStart = false;
@@ -491,7 +491,7 @@ using UnityEngine.SceneManagement;
 					}
 				}
 
-				// [x] screenup
+				// screenup
 				if(EngineJackBarau._fsm == EngineJackBarau.FSM.InGame)
 				{
 					if(   (Input.GetMouseButtonUp(0) && lapsNextPush==0) || bHitMiddle==true)
@@ -518,7 +518,7 @@ using UnityEngine.SceneManagement;
 
 			// Get the state of trigger flip, in order to know if the flip is fisnish.
 			if(skelAnim.AnimationName != "Flip"){ 
-				bool triggerFlip = animator.GetBool("TriggerFlip");
+				bool triggerFlip = animator.GetBool(FlipStateTrigger);
 				if(!triggerFlip && !skelAnim.skeleton.FlipX && oldX > 0)
 					skelAnim.skeleton.FlipX = !skelAnim.skeleton.FlipX;
 				else if(!triggerFlip && skelAnim.skeleton.FlipX && oldX < 0)
