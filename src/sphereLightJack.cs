@@ -55,7 +55,7 @@ public class sphereLightJack : MonoBehaviour
 				ntpp.lapsNextCatchable = 6f;
 				// A lamp it was following gets waitJackToExit set to _nbPoussinsRef.
 				if (ntpp.tPlatformAmIFollowing != null && ntpp.tPlatformAmIFollowing.name.Contains("Lampe"))
-					((LightCatcher)ntpp.tPlatformAmIFollowing.GetComponent(typeof(LightCatcher))).waitJackToExit = NavmeshToPlatformerPoussin._nbPoussinsRef;
+					ntpp.tPlatformAmIFollowing.GetComponent<LightCatcher>().waitJackToExit = NavmeshToPlatformerPoussin._nbPoussinsRef;
 				ntpp.forceMeToFollowAnother(tJB,JBC.tObjOnNavMesh);
 				ntpp.Catch(-1);
 			}
@@ -98,10 +98,10 @@ public class sphereLightJack : MonoBehaviour
 						// move this ntpp just behind the head of this previous sequence cactch.
 						if (pt != null)
 							if (pt.gameObject.GetComponent<NavmeshToPlatformerPoussin>() != null)
-								((MoveTo)ntpp.tObjOnNavMesh.gameObject.GetComponent(typeof(MoveTo))).goal = pt.gameObject.GetComponent<NavmeshToPlatformerPoussin>().tObjOnNavMesh;
+								ntpp.tObjOnNavMesh.gameObject.GetComponent<MoveTo>().goal = pt.gameObject.GetComponent<NavmeshToPlatformerPoussin>().tObjOnNavMesh;
 						// BEWARE : this poussinMain can be a poussinLampe : so its tPlatformIsFollowingMyTail == null... 
 						if (ntpp.tPlatformAmIFollowing != null && ntpp.tPlatformAmIFollowing.name.Contains("Lampe"))
-							((LightCatcher)ntpp.tPlatformAmIFollowing.GetComponent(typeof(LightCatcher))).waitJackToExit = NavmeshToPlatformerPoussin._nbPoussinsRef;
+							ntpp.tPlatformAmIFollowing.GetComponent<LightCatcher>().waitJackToExit = NavmeshToPlatformerPoussin._nbPoussinsRef;
 						// follow the previous one but a bit after
 						ntpp.tPlatformAmIFollowing = pt;
 						ntpp.Catch(-1);
