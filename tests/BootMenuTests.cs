@@ -250,6 +250,13 @@ public class BootMenuTests
         mm.btRetourParchemin();
         Assert.Equal(engineMM.FSM.Bottles, mm.fsm);
         Assert.True(mm.panelBottles.activeSelf);
+        mm.allTextsParcheminEN = new[] { "Dear friend,NEWLINEthe sea is wide", "The volcano rumbles again." };
+        mm.btParchemin(0);
+        World.Seconds(0.5f);
+        mm.btRetourParchemin();
+        mm.btParchemin(1);
+        World.Seconds(3.5f);
+        Assert.Equal("The volcano rumbles again.", mm.textParcheminActual.text);
     }
 
     [Fact]

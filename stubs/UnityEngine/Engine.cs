@@ -334,7 +334,7 @@ namespace UnityEngine
         {
             get
             {
-                if (done || owner.destroyed || !owner.gameObject.activeInHierarchy) return done = true;
+                if (done || owner.destroyed || !owner.gameObject.activeInHierarchy) { done = true; return false; }
                 if (yieldedIn == Engine.frame) return false;
                 if (waitingFor is WaitForSeconds) return Time.time >= resumeAt;
                 if (waitingFor is Coroutine c) return c.done;
